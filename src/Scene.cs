@@ -476,6 +476,7 @@ public class Scene : MonoBehaviour
 
         lastPlayerGoal = playerIndex;
         scores[playerIndex]++;
+        RefreshScoreGUI();
         PlaySound(hornEffect);
         goalDelay = 1;
 

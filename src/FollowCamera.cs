@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// The real camera: it rides on the view that it follows.
+/// </summary>
+public class FollowCamera : MonoBehaviour
+{
+    public CameraController m_followedCamera;
+
+    public void SetFollowedCamera(CameraController camera)
+    {
+        m_followedCamera = camera;
+        transform.parent = camera.transform;
+        transform.localPosition = Vector3.zero;
+        transform.localRotation = new Quaternion(0, 0, 0, 1);
+    }
+}
