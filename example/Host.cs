@@ -49,127 +49,125 @@ public static class Host
         scene.menuBackgroundController = Add<MenuBackgroundController>(null, "MenuBackground");
         scene.cup = new GameObject("Cup");
 
-        scene.mainMenu = Panel("MainMenu");
-        Btn(scene.mainMenu, "OnePlayer", s, "ClickPlayer1");
-        Btn(scene.mainMenu, "TwoPlayers", s, "ClickPlayer2");
-        Btn(scene.mainMenu, "Championship", s, "ClickChampionship");
-        Add<UISprite>(scene.mainMenu, "Spare");
-        Btn(scene.mainMenu, "Exit", m, "ClickExit");
+        UIPanelController p = scene.mainMenu = Panel("MainMenu");
+        Btn(p, "OnePlayer", s, "ClickPlayer1");
+        Btn(p, "TwoPlayers", s, "ClickPlayer2");
+        Btn(p, "Championship", s, "ClickChampionship");
+        Add<UISprite>(p, "Spare");
+        Btn(p, "Exit", m, "ClickExit");
 
-        scene.gameMenu = Panel("GameMenu", s, "OnShowGameMenu", "OnHideGameMenu");
-        menu.goalCountProgressBar = Slider(scene.gameMenu, "GoalCount", menu.OnGoalCountChange);
+        p = scene.gameMenu = Panel("GameMenu", s, "OnShowGameMenu", "OnHideGameMenu");
+        menu.goalCountProgressBar = Slider(p, "GoalCount", menu.OnGoalCountChange);
         scene.aiWindow = new GameObject("AIWindow");
-        scene.aiWindow.transform.parent = scene.gameMenu.transform;
+        scene.aiWindow.transform.parent = p.transform;
         TweenHeight difficulty = Add<TweenHeight>(scene.aiWindow.transform, "Difficulty");
         menu.aiToggles = new[] { "AIEasy", "AIMedium", "AIHard", "AIExpert", "AICustom" }.Select(n => Toggle(difficulty, n, 1, scene.OnChangeAIDifficulty)).ToArray();
-        Btn(scene.gameMenu, "Table", m, "ClickTableSelect");
-        Btn(scene.gameMenu, "Paddle1", m, "ClickPaddleSelect1");
-        Btn(scene.gameMenu, "Paddle2", m, "ClickPaddleSelect2");
-        Btn(scene.gameMenu, "Pin", s, "ClickPin");
-        Add<UISprite>(scene.gameMenu, "Spare");
-        Btn(scene.gameMenu, "Play", s, "ClickPlay");
-        Btn(scene.gameMenu, "Back", s, "ClickMainMenu");
+        Btn(p, "Table", m, "ClickTableSelect");
+        Btn(p, "Paddle1", m, "ClickPaddleSelect1");
+        Btn(p, "Paddle2", m, "ClickPaddleSelect2");
+        Btn(p, "Pin", s, "ClickPin");
+        Add<UISprite>(p, "Spare");
+        Btn(p, "Play", s, "ClickPlay");
+        Btn(p, "Back", s, "ClickMainMenu");
 
-        scene.customAI = Panel("CustomAI", s, "OnShowCustomAI");
-        menu.aiSpeedProgressBar = Slider(scene.customAI, "AISpeed", menu.OnAISpeedChange);
-        menu.aiAccuracyProgressBar = Slider(scene.customAI, "AIAccuracy", menu.OnAIAccuracyChange);
-        menu.aiDefenseProgressBar = Slider(scene.customAI, "AIDefense", menu.OnAIDefenseChange);
+        p = scene.customAI = Panel("CustomAI", s, "OnShowCustomAI");
+        menu.aiSpeedProgressBar = Slider(p, "AISpeed", menu.OnAISpeedChange);
+        menu.aiAccuracyProgressBar = Slider(p, "AIAccuracy", menu.OnAIAccuracyChange);
+        menu.aiDefenseProgressBar = Slider(p, "AIDefense", menu.OnAIDefenseChange);
 
-        scene.tableSelectMenu = Panel("TableSelectMenu");
-        scene.tableNameLabel = Add<UILabel>(scene.tableSelectMenu, "TableName");
-        Btn(scene.tableSelectMenu, "PrevTable", m, "ClickPrevTable");
-        Btn(scene.tableSelectMenu, "NextTable", m, "ClickNextTable");
-        Btn(scene.tableSelectMenu, "Back", m, "ClickTableSelectBack");
+        p = scene.tableSelectMenu = Panel("TableSelectMenu");
+        scene.tableNameLabel = Add<UILabel>(p, "TableName");
+        Btn(p, "PrevTable", m, "ClickPrevTable");
+        Btn(p, "NextTable", m, "ClickNextTable");
+        Btn(p, "Back", m, "ClickTableSelectBack");
 
-        scene.paddleSelectMenu = Panel("PaddleSelectMenu");
-        Btn(scene.paddleSelectMenu, "PrevPaddle", m, "ClickPrevPaddle");
-        Btn(scene.paddleSelectMenu, "NextPaddle", m, "ClickNextPaddle");
+        p = scene.paddleSelectMenu = Panel("PaddleSelectMenu");
+        Btn(p, "PrevPaddle", m, "ClickPrevPaddle");
+        Btn(p, "NextPaddle", m, "ClickNextPaddle");
         menu.paddleColorSelects = new PaddleColorSelectScrollView[2];
         for (int i = 0; i < 2; i++)
         {
-            PaddleColorSelectScrollView colors = Add<PaddleColorSelectScrollView>(Add<UIWidget>(scene.paddleSelectMenu, "Container" + (i + 1)), "Colour" + (i + 1));
+            PaddleColorSelectScrollView colors = Add<PaddleColorSelectScrollView>(Add<UIWidget>(p, "Container" + (i + 1)), "Colour" + (i + 1));
             colors.gameObject.AddComponent<UICenterOnChild>();
             (colors.colorIndex, colors.scene, colors.menuController) = (i, scene, menu);
             scene.paddleColors.Select((c, k) => Add<UISprite>(colors, "Swatch" + k)).ToList();
             menu.paddleColorSelects[i] = colors;
         }
-        Btn(scene.paddleSelectMenu, "Back", m, "ClickPaddleSelectBack");
+        Btn(p, "Back", m, "ClickPaddleSelectBack");
 
-        scene.pinMenu = Panel("PinMenu");
-        PinMenuEvents pin = scene.pinMenu.gameObject.AddComponent<PinMenuEvents>();
-        pin.pinSettingsNameLabel = Add<UILabel>(scene.pinMenu, "PinName");
-        pin.pinYesButton = Btn(scene.pinMenu, "Yes", pin.gameObject, "ClickPinYes");
-        Btn(scene.pinMenu, "No", pin.gameObject, "ClickPinNo");
+        p = scene.pinMenu = Panel("PinMenu");
+        PinMenuEvents pin = p.gameObject.AddComponent<PinMenuEvents>();
+        pin.pinSettingsNameLabel = Add<UILabel>(p, "PinName");
+        pin.pinYesButton = Btn(p, "Yes", pin.gameObject, "ClickPinYes");
+        Btn(p, "No", pin.gameObject, "ClickPinNo");
 
-        scene.startGameMenu = Panel("StartGameMenu");
-        menu.startGamePlayer1 = Add<UILabel>(scene.startGameMenu, "Player1Name");
-        menu.startGameController1 = Add<UISprite>(scene.startGameMenu, "Player1Controller");
-        menu.startGamePlayer2 = Add<UILabel>(scene.startGameMenu, "Player2Name");
-        menu.startGameController2 = Add<UISprite>(scene.startGameMenu, "Player2Controller");
-        Btn(scene.startGameMenu, "Play", m, "ClickStartGamePlay");
+        p = scene.startGameMenu = Panel("StartGameMenu");
+        menu.startGamePlayer1 = Add<UILabel>(p, "Player1Name");
+        menu.startGameController1 = Add<UISprite>(p, "Player1Controller");
+        menu.startGamePlayer2 = Add<UILabel>(p, "Player2Name");
+        menu.startGameController2 = Add<UISprite>(p, "Player2Controller");
+        Btn(p, "Play", m, "ClickStartGamePlay");
 
-        scene.hud = Panel("HUD");
-        Btn(scene.hud, "Pause", m, "ClickPause");
-        Btn(scene.hud, "Camera", s, "SelectNextCamera");
+        p = scene.hud = Panel("HUD");
+        Btn(p, "Pause", m, "ClickPause");
+        Btn(p, "Camera", s, "SelectNextCamera");
 
-        scene.pauseMenu = Panel("PauseMenu");
-        Btn(scene.pauseMenu, "Resume", m, "ClickOnResume");
-        Add<UISprite>(scene.pauseMenu, "Spare");
-        Btn(scene.pauseMenu, "MainMenu", m, "ClickPauseMenuMainMenu");
+        p = scene.pauseMenu = Panel("PauseMenu");
+        Btn(p, "Resume", m, "ClickOnResume");
+        Add<UISprite>(p, "Spare");
+        Btn(p, "MainMenu", m, "ClickPauseMenuMainMenu");
 
-        scene.endGameMenu = Panel("EndGameMenu");
-        menu.endGameTeamLabel1 = Add<UILabel>(scene.endGameMenu, "Team1");
-        menu.endGameGoalLabel1 = Add<UILabel>(scene.endGameMenu, "Goals1");
-        menu.endGameTeamLabel2 = Add<UILabel>(scene.endGameMenu, "Team2");
-        menu.endGameGoalLabel2 = Add<UILabel>(scene.endGameMenu, "Goals2");
-        Btn(scene.endGameMenu, "MainMenu", m, "ClickEndGameMenuMainMenu");
+        p = scene.endGameMenu = Panel("EndGameMenu");
+        menu.endGameTeamLabel1 = Add<UILabel>(p, "Team1");
+        menu.endGameGoalLabel1 = Add<UILabel>(p, "Goals1");
+        menu.endGameTeamLabel2 = Add<UILabel>(p, "Team2");
+        menu.endGameGoalLabel2 = Add<UILabel>(p, "Goals2");
+        Btn(p, "MainMenu", m, "ClickEndGameMenuMainMenu");
 
-        scene.quitGameMenu = Panel("QuitMenu");
-        Button banner = Btn(scene.quitGameMenu, "Banner", null, "OnClickBanner");
+        p = scene.quitGameMenu = Panel("QuitMenu");
+        Button banner = Btn(p, "Banner", null, "OnClickBanner");
         banner.target = banner.gameObject;
         banner.gameObject.AddComponent<QuitBannerMenu>().banner = banner.GetComponent<UISprite>();
-        Btn(scene.quitGameMenu, "Yes", m, "ClickQuitMenuYes");
-        Btn(scene.quitGameMenu, "No", m, "ClickQuitMenuNo");
+        Btn(p, "Yes", m, "ClickQuitMenuYes");
+        Btn(p, "No", m, "ClickQuitMenuNo");
 
-        scene.tournamentSettingsMenu = Panel("TournamentSettingsMenu");
-        menu.teamCountSlider = Slider(scene.tournamentSettingsMenu, "TeamCount", menu.OnTournamentSettingsChange);
-        menu.tournamentGoalCountSlider = Slider(scene.tournamentSettingsMenu, "GoalCount", menu.OnTournamentSettingsChange);
-        menu.tournamentSettingsLabel = Add<UILabel>(scene.tournamentSettingsMenu, "Summary");
-        Btn(scene.tournamentSettingsMenu, "Next", m, "ClickTournamentSettingsNext");
-        Btn(scene.tournamentSettingsMenu, "Back", s, "ClickMainMenu");
+        p = scene.tournamentSettingsMenu = Panel("TournamentSettingsMenu");
+        menu.teamCountSlider = Slider(p, "TeamCount", menu.OnTournamentSettingsChange);
+        menu.tournamentGoalCountSlider = Slider(p, "GoalCount", menu.OnTournamentSettingsChange);
+        menu.tournamentSettingsLabel = Add<UILabel>(p, "Summary");
+        Btn(p, "Next", m, "ClickTournamentSettingsNext");
+        Btn(p, "Back", s, "ClickMainMenu");
 
-        scene.tournamentTeamSettingsMenu = Panel("TeamSettingsMenu", m, "OnShowTeam");
-        menu.teamTitleLabel = Add<UILabel>(scene.tournamentTeamSettingsMenu, "Team");
-        menu.teamNameLabel = Add<UILabel>(scene.tournamentTeamSettingsMenu, "TeamName");
-        menu.teamAIToggle = Toggle(scene.tournamentTeamSettingsMenu, "AI", 0, null);
-        menu.teamStrengthSlider = Slider(scene.tournamentTeamSettingsMenu, "Strength", null);
-        Btn(scene.tournamentTeamSettingsMenu, "Paddle", m, "ClickTeamPaddle");
-        Btn(scene.tournamentTeamSettingsMenu, "PrevTeam", m, "ClickPrevTeam");
-        Btn(scene.tournamentTeamSettingsMenu, "NextTeam", m, "ClickNextTeam");
-        Btn(scene.tournamentTeamSettingsMenu, "Start", m, "ClickTournamentStart");
-        Btn(scene.tournamentTeamSettingsMenu, "Back", m, "ClickTeamSelectBack");
+        p = scene.tournamentTeamSettingsMenu = Panel("TeamSettingsMenu", m, "OnShowTeam");
+        menu.teamNameLabel = Add<UILabel>(p, "TeamName");
+        menu.teamAIToggle = Toggle(p, "AI", 0);
+        menu.teamStrengthSlider = Slider(p, "Strength");
+        Btn(p, "Paddle", m, "ClickTeamPaddle");
+        Btn(p, "NextTeam", m, "ClickNextTeam");
+        Btn(p, "Start", m, "ClickTournamentStart");
+        Btn(p, "Back", m, "ClickTeamSelectBack");
 
-        scene.tournamentStandingMenu = Panel("StandingsMenu", m, "OnShowStandings");
-        menu.standingsLabel = Add<UILabel>(scene.tournamentStandingMenu, "Standings");
-        Btn(scene.tournamentStandingMenu, "PlayRound", m, "ClickPlayRound");
-        Btn(scene.tournamentStandingMenu, "NewTournament", m, "ClickNewTournament");
-        Btn(scene.tournamentStandingMenu, "Back", s, "ClickMainMenu");
+        p = scene.tournamentStandingMenu = Panel("StandingsMenu", m, "OnShowStandings");
+        menu.standingsLabel = Add<UILabel>(p, "Standings");
+        Btn(p, "PlayRound", m, "ClickPlayRound");
+        Btn(p, "NewTournament", m, "ClickNewTournament");
+        Btn(p, "Back", s, "ClickMainMenu");
 
-        scene.tournamentRoundMenu = Panel("RoundMenu", m, "OnShowRound");
-        menu.roundLabel = Add<UILabel>(scene.tournamentRoundMenu, "Round");
-        Btn(scene.tournamentRoundMenu, "PlayMatch", m, "ClickPlayMatch");
-        Btn(scene.tournamentRoundMenu, "Back", m, "ClickRoundBack");
+        p = scene.tournamentRoundMenu = Panel("RoundMenu", m, "OnShowRound");
+        menu.roundLabel = Add<UILabel>(p, "Round");
+        Btn(p, "PlayMatch", m, "ClickPlayMatch");
+        Btn(p, "Back", m, "ClickRoundBack");
 
-        scene.tournamentEndMenu = Panel("TournamentEndMenu");
-        menu.winnerLabel = Add<UILabel>(scene.tournamentEndMenu, "Winner");
-        Btn(scene.tournamentEndMenu, "Back", m, "ClickTournamentEndMenuBack");
+        p = scene.tournamentEndMenu = Panel("TournamentEndMenu");
+        menu.winnerLabel = Add<UILabel>(p, "Winner");
+        Btn(p, "Back", m, "ClickTournamentEndMenuBack");
 
-        scene.areYouSureMenu = Panel("AreYouSureMenu");
-        Btn(scene.areYouSureMenu, "Yes", m, "ClickAreYouSureMenuYes");
-        Btn(scene.areYouSureMenu, "No", m, "ClickAreYouSureMenuNo");
+        p = scene.areYouSureMenu = Panel("AreYouSureMenu");
+        Btn(p, "Yes", m, "ClickAreYouSureMenuYes");
+        Btn(p, "No", m, "ClickAreYouSureMenuNo");
 
-        scene.startupAdWindow = Panel("StartupAdWindow");
-        scene.startupAdWindow.gameObject.AddComponent<StartUpAdEvents>();
+        p = scene.startupAdWindow = Panel("StartupAdWindow");
+        p.gameObject.AddComponent<StartUpAdEvents>();
 
         foreach (UIPanelController panel in Panels())
         {
@@ -218,18 +216,18 @@ public static class Host
         return button;
     }
 
-    static UISlider Slider(Component panel, string name, Action onChange)
+    static UISlider Slider(Component panel, string name, params Action[] onChange)
     {
         UISlider slider = Add<UISlider>(panel, name);
-        slider.onChange.AddRange(new[] { onChange }.Where(a => a != null));
+        slider.onChange.AddRange(onChange);
         return slider;
     }
 
-    static UIToggle Toggle(Component parent, string name, int group, Action onChange)
+    static UIToggle Toggle(Component parent, string name, int group, params Action[] onChange)
     {
         UIToggle toggle = Add<UIToggle>(parent, name);
         toggle.group = group;
-        toggle.onChange.AddRange(new[] { onChange }.Where(a => a != null));
+        toggle.onChange.AddRange(onChange);
         return toggle;
     }
 

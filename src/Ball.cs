@@ -51,7 +51,7 @@ public class Ball : MonoBehaviour
                 Scene.scene.PlaySound(Scene.scene.wallHitEffect);
             }
         }
-        rigidbody2D.velocity = v;
+        rigidbody2D.velocity = Vector2.ClampMagnitude(v, maxSpeed);
     }
 
     void OnCollisionEnter2D(Collision2D collision)
@@ -62,15 +62,20 @@ public class Ball : MonoBehaviour
             return;
         }
         // Bounce off the paddle's edge and take on its own motion.
-        Vector2 normal = transform.position - player.transform.position;
-        normal = normal / normal.magnitude;
         Vector2 v = rigidbody2D.velocity;
-        float along = Vector2.Dot(v - player.lastVel, normal);
+        Vector2 paddleVelocity = player.rigidbody2D.velocity;
+        Vector2 normal = transform.position - player.transform.position;
+        if (normal.magnitude < 0.001f)
+        {
+            normal = paddleVelocity - v;
+        }
+        normal = normal / normal.magnitude;
+        float along = Vector2.Dot(v - paddleVelocity, normal);
         if (along < 0)
         {
             v = v - normal * (2 * along);
         }
-        rigidbody2D.velocity = Vector2.ClampMagnitude(v + player.lastVel * 0.5f, maxSpeed);
+        rigidbody2D.velocity = v + paddleVelocity * 0.5f;
         transform.position = (Vector3)((Vector2)player.transform.position + normal * (collider2D.radius + player.collider2D.radius)) + new Vector3(0, 0, transform.position.z);
         Scene.scene.PlaySound(Scene.scene.playerHitEffect);
     }

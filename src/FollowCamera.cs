@@ -12,6 +12,5 @@ public class FollowCamera : MonoBehaviour
         m_followedCamera = camera;
         transform.parent = camera.transform;
         transform.localPosition = Vector3.zero;
-        transform.localRotation = new Quaternion(0, 0, 0, 1);
     }
 }

@@ -29,7 +29,6 @@ public class MenuController : MonoBehaviour
     public UISlider teamCountSlider;
     public UISlider tournamentGoalCountSlider;
     public UILabel tournamentSettingsLabel;
-    public UILabel teamTitleLabel;
     public UILabel teamNameLabel;
     public UIToggle teamAIToggle;
     public UISlider teamStrengthSlider;
@@ -263,7 +262,6 @@ public class MenuController : MonoBehaviour
 
     public void OnShowTeam()
     {
-        teamTitleLabel.text = (teamIndex + 1) + "/" + teamCount;
         teamNameLabel.text = Settings.teams[teamIndex].name;
         teamAIToggle.value = Settings.teams[teamIndex].isAI;
         teamStrengthSlider.value = teamStrengths[teamIndex] / 9f;
@@ -274,13 +272,6 @@ public class MenuController : MonoBehaviour
         Settings.teams[teamIndex].name = teamNameLabel.text;
         Settings.teams[teamIndex].isAI = teamAIToggle.value;
         teamStrengths[teamIndex] = Mathf.RoundToInt(teamStrengthSlider.value * 9);
-    }
-
-    public void ClickPrevTeam()
-    {
-        StoreTeam();
-        teamIndex = (teamIndex + teamCount - 1) % teamCount;
-        OnShowTeam();
     }
 
     public void ClickNextTeam()
