@@ -131,7 +131,7 @@ public static class Host
         Btn(p, "Yes", m, "ClickQuitMenuYes");
         Btn(p, "No", m, "ClickQuitMenuNo");
 
-        p = scene.tournamentSettingsMenu = Panel("TournamentSettingsMenu");
+        p = scene.tournamentSettingsMenu = Panel("TournamentSettingsMenu", m, "OnShowTournamentSettings");
         menu.teamCountSlider = Slider(p, "TeamCount", menu.OnTournamentSettingsChange);
         menu.tournamentGoalCountSlider = Slider(p, "GoalCount", menu.OnTournamentSettingsChange);
         menu.tournamentSettingsLabel = Add<UILabel>(p, "Summary");

@@ -246,6 +246,13 @@ public class MenuController : MonoBehaviour
         scene.ClickMainMenu();
     }
 
+    public void OnShowTournamentSettings()
+    {
+        int teams = teamCount;
+        tournamentGoalCountSlider.value = (Settings.tournamentGoalCount - 1) / 8f;
+        teamCountSlider.value = (teams - 2) / (Scene.maxTournamentTeams - 2f);
+    }
+
     public void OnTournamentSettingsChange()
     {
         teamCount = 2 + Mathf.RoundToInt(teamCountSlider.value * (Scene.maxTournamentTeams - 2));
