@@ -90,7 +90,10 @@ public static class Host
             PaddleColorSelectScrollView colors = Add<PaddleColorSelectScrollView>(Add<UIWidget>(p, "Container" + (i + 1)), "Colour" + (i + 1));
             colors.gameObject.AddComponent<UICenterOnChild>();
             (colors.colorIndex, colors.scene, colors.menuController) = (i, scene, menu);
-            scene.paddleColors.Select((c, k) => Add<UISprite>(colors, "Swatch" + k)).ToList();
+            for (int k = 0; k < scene.paddleColors.Length; k++)
+            {
+                Add<UISprite>(colors, "Swatch" + k);
+            }
             menu.paddleColorSelects[i] = colors;
         }
         Btn(p, "Back", m, "ClickPaddleSelectBack");
@@ -329,7 +332,7 @@ public static class Host
             Console.WriteLine(panel.name + ": " + string.Join(" ", panel.GetComponentsInChildren<Button>().Where(b => b.gameObject.activeInHierarchy).Select(b => b.name + (b.GetComponent<UISprite>().color.r < 1 ? "(disabled)" : ""))));
             foreach (Component c in panel.GetComponentsInChildren<Component>().Where(c => c.gameObject.activeInHierarchy))
             {
-                string value = c is UILabel l ? l.text : c is UIToggle t ? (t.value ? "on" : "off") : c is UISlider sl ? sl.value.ToString("0.00") : c is PaddleColorSelectScrollView v ? v.GetComponent<UICenterOnChild>().centeredObject?.name : c is UISprite sp && sp.spriteName != null ? sp.spriteName : null;
+                string value = c is UILabel l ? l.text : c is UIToggle t ? (t.value ? "on" : "off") : c is UISlider sl ? sl.value.ToString("0.00") : c is UISprite sp && sp.spriteName != null ? sp.spriteName : null;
                 if (value != null)
                 {
                     Console.WriteLine("  " + c.name + ": " + value.Replace("\n", "\n    "));

@@ -97,5 +97,6 @@ public static class Localization
 
 public static class RealTime
 {
-    public static float deltaTime => PlayerLoop.unscaledDeltaTime;
+    // Frames last one fixed step of unscaled time.
+    public static float deltaTime => Time.fixedDeltaTime;
 }
