@@ -43,10 +43,16 @@ public class MenuController : MonoBehaviour
         get { return Scene.scene; }
     }
 
+    /// <summary>Hides one menu and opens another after half a second.</summary>
+    void Switch(UIPanelController from, UIPanelController to)
+    {
+        from.Hide();
+        to.ShowDelay(0.5f);
+    }
+
     public void ClickExit()
     {
-        scene.mainMenu.Hide();
-        scene.quitGameMenu.ShowDelay(0.5f);
+        Switch(scene.mainMenu, scene.quitGameMenu);
     }
 
     public void ClickQuitMenuYes()
@@ -56,8 +62,7 @@ public class MenuController : MonoBehaviour
 
     public void ClickQuitMenuNo()
     {
-        scene.quitGameMenu.Hide();
-        scene.mainMenu.ShowDelay(0.5f);
+        Switch(scene.quitGameMenu, scene.mainMenu);
     }
 
     public void OnGoalCountChange()
@@ -82,14 +87,12 @@ public class MenuController : MonoBehaviour
 
     public void ClickTableSelect()
     {
-        scene.gameMenu.Hide();
-        scene.tableSelectMenu.ShowDelay(0.5f);
+        Switch(scene.gameMenu, scene.tableSelectMenu);
     }
 
     public void ClickTableSelectBack()
     {
-        scene.tableSelectMenu.Hide();
-        scene.gameMenu.ShowDelay(0.5f);
+        Switch(scene.tableSelectMenu, scene.gameMenu);
     }
 
     public void ClickPrevTable()
@@ -117,16 +120,14 @@ public class MenuController : MonoBehaviour
     void OpenPaddleSelect(int player, UIPanelController from)
     {
         playerIndex = player;
-        from.Hide();
         ChangePaddle(0);
-        scene.paddleSelectMenu.ShowDelay(0.5f);
+        Switch(from, scene.paddleSelectMenu);
     }
 
     public void ClickPaddleSelectBack()
     {
-        scene.paddleSelectMenu.Hide();
         Settings.Save();
-        (teamIndex < 0 ? scene.gameMenu : scene.tournamentTeamSettingsMenu).ShowDelay(0.5f);
+        Switch(scene.paddleSelectMenu, teamIndex < 0 ? scene.gameMenu : scene.tournamentTeamSettingsMenu);
     }
 
     public void ClickPrevPaddle()
@@ -262,9 +263,8 @@ public class MenuController : MonoBehaviour
 
     public void ClickTournamentSettingsNext()
     {
-        scene.tournamentSettingsMenu.Hide();
         teamIndex = 0;
-        scene.tournamentTeamSettingsMenu.ShowDelay(0.5f);
+        Switch(scene.tournamentSettingsMenu, scene.tournamentTeamSettingsMenu);
     }
 
     public void OnShowTeam()
@@ -296,9 +296,8 @@ public class MenuController : MonoBehaviour
 
     public void ClickTeamSelectBack()
     {
-        scene.tournamentTeamSettingsMenu.Hide();
         teamIndex = -1;
-        scene.tournamentSettingsMenu.ShowDelay(0.5f);
+        Switch(scene.tournamentTeamSettingsMenu, scene.tournamentSettingsMenu);
     }
 
     public void ClickTournamentStart()
@@ -308,8 +307,7 @@ public class MenuController : MonoBehaviour
         scene.championships.Start(teamStrengths.Take(teamCount).ToArray());
         scene.championships.Save();
         Settings.Save();
-        scene.tournamentTeamSettingsMenu.Hide();
-        scene.tournamentStandingMenu.ShowDelay(0.5f);
+        Switch(scene.tournamentTeamSettingsMenu, scene.tournamentStandingMenu);
     }
 
     public void OnShowStandings()
@@ -326,34 +324,29 @@ public class MenuController : MonoBehaviour
 
     public void ClickNewTournament()
     {
-        scene.tournamentStandingMenu.Hide();
-        scene.areYouSureMenu.ShowDelay(0.5f);
+        Switch(scene.tournamentStandingMenu, scene.areYouSureMenu);
     }
 
     public void ClickAreYouSureMenuYes()
     {
-        scene.areYouSureMenu.Hide();
         scene.championships.teams = null;
         scene.championships.Save();
-        scene.tournamentSettingsMenu.ShowDelay(0.5f);
+        Switch(scene.areYouSureMenu, scene.tournamentSettingsMenu);
     }
 
     public void ClickAreYouSureMenuNo()
     {
-        scene.areYouSureMenu.Hide();
-        scene.tournamentStandingMenu.ShowDelay(0.5f);
+        Switch(scene.areYouSureMenu, scene.tournamentStandingMenu);
     }
 
     public void ClickPlayRound()
     {
-        scene.tournamentStandingMenu.Hide();
-        scene.tournamentRoundMenu.ShowDelay(0.5f);
+        Switch(scene.tournamentStandingMenu, scene.tournamentRoundMenu);
     }
 
     public void ClickRoundBack()
     {
-        scene.tournamentRoundMenu.Hide();
-        scene.tournamentStandingMenu.ShowDelay(0.5f);
+        Switch(scene.tournamentRoundMenu, scene.tournamentStandingMenu);
     }
 
     public void OnShowRound()
