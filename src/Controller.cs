@@ -27,17 +27,21 @@ public abstract class Controller
     {
         Table table = player.transform.parent.GetComponent<Table>();
         float r = player.collider2D.radius;
-        float side = player.playerIndex == 0 ? -1 : 1;
-        min = new Vector2(-table.halfWidth + r, side < 0 ? -table.halfLength + r : r);
-        max = new Vector2(table.halfWidth - r, side < 0 ? -r : table.halfLength - r);
+        bool bottom = player.playerIndex == 0;
+        min = new Vector2(-table.halfWidth + r, bottom ? -table.halfLength + r : r);
+        max = new Vector2(table.halfWidth - r, bottom ? -r : table.halfLength - r);
     }
 
     /// <summary>Moves the paddle toward target by its velocity, at most maxStep units this step,
     /// and never out of its area.</summary>
     protected void MoveTo(Vector2 target, float maxStep)
     {
-        target = new Vector2(Mathf.Clamp(target.x, min.x, max.x), Mathf.Clamp(target.y, min.y, max.y));
-        Vector2 step = Vector2.ClampMagnitude(target - (Vector2)player.transform.localPosition, maxStep);
+        Vector2 step = Vector2.ClampMagnitude(InArea(target) - (Vector2)player.transform.localPosition, maxStep);
         player.rigidbody2D.velocity = step / Time.fixedDeltaTime;
+    }
+
+    protected Vector2 InArea(Vector2 point)
+    {
+        return new Vector2(Mathf.Clamp(point.x, min.x, max.x), Mathf.Clamp(point.y, min.y, max.y));
     }
 }

@@ -38,7 +38,8 @@ public class HumanController : Controller
                 return;
             }
             player.touchIndex = touch.Id;
-            player.transform.localPosition = new Vector3(Mathf.Clamp(touch.Position.x, min.x, max.x), Mathf.Clamp(touch.Position.y, min.y, max.y), player.transform.localPosition.z);
+            Vector2 down = InArea(touch.Position);
+            player.transform.localPosition = new Vector3(down.x, down.y, player.transform.localPosition.z);
             player.lastPos = player.transform.position;
             player.SetPlayerIsUp(false);
             Vector2 toBall = player.ball.transform.localPosition - player.transform.localPosition;
