@@ -53,7 +53,7 @@ public class PlayerPhysic : MonoBehaviour
         currentMesh.transform.parent = transform;
         currentMesh.transform.localPosition = Vector3.zero;
         // Player 1's paddle mesh is turned around so that both paddles face their own goal.
-        currentMesh.transform.localRotation = new Quaternion(0,0, playerIndex == 0 ? 0 : 180,1);
+        currentMesh.transform.localRotation = new Quaternion(0,0, playerIndex == 0 ? 0 : 1, playerIndex == 0 ? 1 : 0);
         currentMesh.transform.localScale = new Vector3(1, 1, 1);
         currentMesh.renderer.materials[0].color = Scene.scene.paddleColors[color1];
         if (currentMesh.renderer.materials.Length > 1) { currentMesh.renderer.materials[1].color = Scene.scene.paddleColors[color2]; }
