@@ -390,7 +390,7 @@ public class Scene : MonoBehaviour
                 Vector3 pos = cameras[i].transform.localPosition;
                 Quaternion quat = cameras[i].transform.localRotation;
                 cameras[i].transform.parent = tables[table].gameObject.transform;
-                cameras[i].transform.localPosition = pos; ;
+                cameras[i].transform.localPosition = pos;
                 cameras[i].transform.localRotation = quat;
             }
         }
@@ -507,7 +507,7 @@ public class Scene : MonoBehaviour
             if (Settings.aiDifficulty == 4)
             {
                 speed = Settings.customAISpeed - 1;
-                xrandom = Settings.customAIAccuracy - 1; ;
+                xrandom = Settings.customAIAccuracy - 1;
                 ballSpeed = Settings.customAIDefense - 1;
             }
             // Defense picks both ballSpeed and keeperDist from the same row.
@@ -639,10 +639,10 @@ public class Scene : MonoBehaviour
         while (score1 < Settings.tournamentGoalCount && score2 < Settings.tournamentGoalCount)
         {
             
-            int general1 = Random.Range(0, strength1*10);
-            int general2 = Random.Range(0, strength2*10);
+            int roll1 = Random.Range(0, strength1*10);
+            int roll2 = Random.Range(0, strength2*10);
             // Ties go to team 1. The loop ends when one side reaches the tournament goal count.
-            if (general2 > general1)
+            if (roll2 > roll1)
             {
                 score2++;
             }
