@@ -102,7 +102,7 @@ public class PlayerPhysic : MonoBehaviour
             // The paddle's movement over one physics step is added to the puck, and the puck's own
             // velocity is zeroed, so the puck rides along with the paddle.
             Vector3 velocity = rigidbody2D.transform.position - lastPos;
-            ball.rigidbody2D.velocity = new Vector2(0, 0);
+            ball.rigidbody2D.velocity = Vector2.zero;
 
             velocity.z = 0;
             ball.transform.position = ball.transform.position + velocity;
