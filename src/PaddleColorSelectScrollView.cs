@@ -45,9 +45,9 @@ public class PaddleColorSelectScrollView : MonoBehaviour
         // than one material, to y 1000 when it has one.
         if (colorIndex == 1)
         {
-            bool paddleHasWorm = Scene.scene.players[menuController.playerIndex].currentMesh.renderer.materials.Length > 1;
+            bool paddleHasSecondColor = Scene.scene.players[menuController.playerIndex].currentMesh.renderer.materials.Length > 1;
             Transform animatedContainer = transform.parent;
-            if (paddleHasWorm)
+            if (paddleHasSecondColor)
             {           
                 animatedContainer.localPosition = new Vector3(0, -300, 0);
             }
@@ -107,7 +107,6 @@ public class PaddleColorSelectScrollView : MonoBehaviour
         // Nothing is saved when the centred object is not one of the swatches.
         if (index != -1)
         {
-            int playerIndex = menuController.playerIndex;
             if (menuController.teamIndex < 0)
             {
                 if (colorIndex == 0)
@@ -118,7 +117,7 @@ public class PaddleColorSelectScrollView : MonoBehaviour
                 {
                     Settings.paddles[menuController.playerIndex].color2 = index;
                 }
-                Scene.scene.players[playerIndex].ChangeSkin(Settings.paddles[menuController.playerIndex].type, Settings.paddles[menuController.playerIndex].color1, Settings.paddles[menuController.playerIndex].color2);
+                Scene.scene.players[menuController.playerIndex].ChangeSkin(Settings.paddles[menuController.playerIndex].type, Settings.paddles[menuController.playerIndex].color1, Settings.paddles[menuController.playerIndex].color2);
                 OnChangePaddle();
             }
             else
@@ -131,7 +130,7 @@ public class PaddleColorSelectScrollView : MonoBehaviour
                 {
                     Settings.teams[menuController.teamIndex].paddleSettings.color2 = index;
                 }
-                Scene.scene.players[playerIndex].ChangeSkin(Settings.teams[menuController.teamIndex].paddleSettings.type, Settings.teams[menuController.teamIndex].paddleSettings.color1, Settings.teams[menuController.teamIndex].paddleSettings.color2);
+                Scene.scene.players[menuController.playerIndex].ChangeSkin(Settings.teams[menuController.teamIndex].paddleSettings.type, Settings.teams[menuController.teamIndex].paddleSettings.color1, Settings.teams[menuController.teamIndex].paddleSettings.color2);
                 OnChangePaddle();
             }
         }
