@@ -249,9 +249,8 @@ public class MenuController : MonoBehaviour
 
     public void OnShowTournamentSettings()
     {
-        int teams = teamCount;
         tournamentGoalCountSlider.value = (Settings.tournamentGoalCount - 1) / 8f;
-        teamCountSlider.value = (teams - 2) / (Scene.maxTournamentTeams - 2f);
+        teamCountSlider.value = (teamCount - 2) / (Scene.maxTournamentTeams - 2f);
     }
 
     public void OnTournamentSettingsChange()
