@@ -31,7 +31,7 @@ public static class Host
         scene.followCamera = Add<FollowCamera>(null, "Main Camera");
         GameObject prefabs = new GameObject("Prefabs");
         prefabs.SetActive(false);
-        scene.paddles = new[] { Mesh(prefabs.transform, "Paddle", 1), Mesh(prefabs.transform, "WormPaddle", 2) };
+        scene.paddles = new[] { Mesh(prefabs.transform, "Paddle", 1), Mesh(prefabs.transform, "TwoColorPaddle", 2) };
         scene.paddleColors = new[] { new Color(1, 0, 0), new Color(0, 0, 1), new Color(0, 1, 0), new Color(1, 1, 0), new Color(1, 0.5f, 0), new Color(0.5f, 0, 1), new Color(1, 1, 1), new Color(0, 0, 0) };
         scene.ball = Add<Ball>(scene.tables[0], "Puck");
         scene.ball.gameObject.AddComponent<Rigidbody2D>();
